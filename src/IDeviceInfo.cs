@@ -1,0 +1,7 @@
+namespace MasterDetails
+{
+    public interface IDeviceInfo
+    {
+        string GetPhoneNumber();
+    }
+}

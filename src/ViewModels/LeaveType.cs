@@ -1,0 +1,7 @@
+namespace MasterDetails.ViewModels
+{
+    public class LeaveType
+    {
+        public string LvType { get; set; }
+    }
+}
