@@ -85,8 +85,7 @@ namespace SqlServer
                         foreach (List<string> statement in Split(tokens, ";").Where(s => s.Count > 0))
                             Run(statement, parameters, results, false);
                 }
-                catch (Exception ex) when (ex is SqliteException || ex is FormatException || ex is InvalidCastException
-                    || ex is OverflowException || ex is ArgumentException || ex is KeyNotFoundException)
+                catch (Exception ex)
                 {
                     results.Add(new Result { Error = ex is SqliteException sqlite ? sqlite.Message.Replace("SQLite Error " + sqlite.SqliteErrorCode + ": ", "") : ex.Message });
                 }

@@ -138,7 +138,16 @@ namespace SqlServer
             {
                 string parameter = request.Text(request.Byte());
                 byte status = request.Byte();
-                object value = request.Value();
+                object value;
+                try
+                {
+                    value = request.Value();
+                }
+                catch (NotSupportedException ex)
+                {
+                    Send(reply, new List<Result> { new Result { Error = ex.Message } }, true);
+                    return;
+                }
                 if ((status & 0x02) == 0)                           // a parameter sent as default has no value
                     values.Add(new KeyValuePair<string, object>(parameter, value));
             }
