@@ -5,7 +5,7 @@ using MasterDetails.Models;
 
 namespace MasterDetails.Manager
 {
-    class GpsAttendanceManager
+    public class GpsAttendanceManager
     {
         GpsAttendanceGateway gpsAttendanceGateway;
         public GpsAttendanceManager()

@@ -2,7 +2,7 @@ using System;
 
 namespace MasterDetails.Models
 {
-   internal class GpsAttendance
+   public class GpsAttendance
     {
         public decimal PostId { get; set; }
         public string EmpID { get; set; }

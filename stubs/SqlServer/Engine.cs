@@ -300,14 +300,24 @@ namespace SqlServer
                     : argument.StartsWith("'") ? argument.Substring(1, argument.Length - 2).Replace("''", "'")
                     : Upper(argument) == "NULL" ? null
                     : (object)double.Parse(argument, invariant);
-                values[name] = value == null ? null
-                    : TypeOf(procedure.Parameters[i][1]) == SqlType.DateTime ? Stamp(value)
-                    : TypeOf(procedure.Parameters[i][1]) == SqlType.NVarChar ? Convert.ToString(Bindable(value), invariant)
-                    : TypeOf(procedure.Parameters[i][1]) == SqlType.Numeric || TypeOf(procedure.Parameters[i][1]) == SqlType.Float ? Convert.ToDouble(value, invariant)
-                    : (object)Convert.ToInt64(value, invariant);
+                values[name] = As(procedure.Parameters[i][1], value);
             }
             foreach (List<string> body in procedure.Body)
                 Run(body, values, results, true);
+        }
+
+        // A value converted to a parameter's declared type, as SQL Server converts it.
+        static object As(string type, object value)
+        {
+            if (value == null)
+                return null;
+            switch (TypeOf(type))
+            {
+                case SqlType.DateTime: return Stamp(value);
+                case SqlType.NVarChar: return Convert.ToString(Bindable(value), invariant);
+                case SqlType.Numeric: case SqlType.Float: return Convert.ToDouble(value, invariant);
+                default: return Convert.ToInt64(value, invariant);
+            }
         }
 
         static object Bindable(object value) =>

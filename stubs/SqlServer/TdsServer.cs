@@ -98,15 +98,15 @@ namespace SqlServer
         static void Write(Stream stream, byte[] message)
         {
             byte id = 1;
-            for (int offset = 0; offset < message.Length || offset == 0; offset += PacketSize - 8)
+            int offset = 0;
+            do
             {
                 int length = Math.Min(PacketSize - 8, message.Length - offset);
-                bool last = offset + length >= message.Length;
-                stream.Write(new byte[] { 0x04, (byte)(last ? 1 : 0), (byte)((length + 8) >> 8), (byte)(length + 8), 0, 51, id++, 0 });
+                byte status = (byte)(offset + length == message.Length ? 1 : 0);
+                stream.Write(new byte[] { 0x04, status, (byte)((length + 8) >> 8), (byte)(length + 8), 0, 51, id++, 0 });
                 stream.Write(message, offset, length);
-                if (last)
-                    break;
-            }
+                offset += length;
+            } while (offset < message.Length);
         }
 
         static void PreLogin(Tokens reply)
@@ -128,8 +128,8 @@ namespace SqlServer
         void Rpc(Reader request, Tokens reply)
         {
             request.Skip(request.Int32() - 4);                      // ALL_HEADERS, its length included
-            ushort name = request.UInt16();
-            bool executeSql = name == 0xFFFF && request.UInt16() == 10;
+            ushort name = request.UInt16();                         // 0xFFFF: a procedure's number follows
+            int procedure = name == 0xFFFF ? request.UInt16() : -1;
             if (name != 0xFFFF)
                 request.Skip(name * 2);
             request.UInt16();                                       // option flags
@@ -151,7 +151,7 @@ namespace SqlServer
                 if ((status & 0x02) == 0)                           // a parameter sent as default has no value
                     values.Add(new KeyValuePair<string, object>(parameter, value));
             }
-            if (!executeSql || values.Count == 0)
+            if (procedure != 10 || values.Count == 0)                // 10: sp_executesql
             {
                 Send(reply, new List<Result> { new Result { Error = "Only sp_executesql calls are taken by this server." } }, true);
                 return;
