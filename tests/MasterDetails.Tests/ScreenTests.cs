@@ -60,11 +60,16 @@ namespace MasterDetails.Tests
             Assert.Equal("warning: Wrong Password", LastAlert);
             Assert.StartsWith("==== Login ====", Do("type txtPwd Rahim@123"));
 
-            string screen = Do("tap Login");
+            Assert.StartsWith("==== Profile ====", Do("tap Login"));
             Assert.Equal("success: Log In Success", LastAlert);
             Assert.Equal(("1001", "Rahim Uddin", "Y"), (UserLogged.LogInId, UserLogged.UserName, UserLogged.LoggedYN));
-            Assert.Contains("==== Profile ====", screen);
-            Assert.Contains("ID : 1001\nName : Rahim Uddin\nDesignation : Officer\nSection : HR\nJoin Date : 01-Mar-2019", screen.Replace("\r", ""));
+        }
+
+        [Fact]
+        public void The_profile_shows_the_logged_employee()
+        {
+            string screen = Do("type txtId 1002", "type txtPwd Nasima@123", "tap Login").Replace("\r", "");
+            Assert.Contains("ID : 1002\nName : Nasima Akter\nDesignation : Senior Operator\nSection : Sewing\nJoin Date : 15-Jan-2021", screen);
         }
 
         [Fact]
