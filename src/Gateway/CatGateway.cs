@@ -12,10 +12,17 @@ namespace MasterDetails.Gateway
             Query = "INSERT INTO Cat VALUES(@catName)";
             Command = new SqlCommand(Query, Connection);
             Command.Parameters.AddWithValue("@catName", cat.CatName);
-            Connection.Open();
-            int result = Command.ExecuteNonQuery();
-            Connection.Close();
-            return result;
+            try
+            {
+                Connection.Open();
+                int result = Command.ExecuteNonQuery();
+                Connection.Close();
+                return result;
+            }
+            finally
+            {
+                Connection.Close();
+            }
         }
         public int Edit(Cat cat)
         {
@@ -23,10 +30,17 @@ namespace MasterDetails.Gateway
             Command = new SqlCommand(Query, Connection);
             Command.Parameters.AddWithValue("@iD", cat.ID);
             Command.Parameters.AddWithValue("@catName", cat.CatName);
-            Connection.Open();
-            int result = Command.ExecuteNonQuery();
-            Connection.Close();
-            return result;
+            try
+            {
+                Connection.Open();
+                int result = Command.ExecuteNonQuery();
+                Connection.Close();
+                return result;
+            }
+            finally
+            {
+                Connection.Close();
+            }
         }
 
         public int Delete(int iD)
@@ -34,10 +48,17 @@ namespace MasterDetails.Gateway
             Query = "DELETE Cat WHERE ID=@iD";
             Command = new SqlCommand(Query, Connection);
             Command.Parameters.AddWithValue("@iD", iD);
-            Connection.Open();
-            int result = Command.ExecuteNonQuery();
-            Connection.Close();
-            return result;
+            try
+            {
+                Connection.Open();
+                int result = Command.ExecuteNonQuery();
+                Connection.Close();
+                return result;
+            }
+            finally
+            {
+                Connection.Close();
+            }
         }
 
         public Cat GetCatById(int iD)

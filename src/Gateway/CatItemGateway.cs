@@ -13,10 +13,17 @@ namespace MasterDetails.Gateway
             Command = new SqlCommand(Query, Connection);
             Command.Parameters.AddWithValue("@cat", catItem.Cat);
             Command.Parameters.AddWithValue("@item", catItem.Item);
-            Connection.Open();
-            int result = Command.ExecuteNonQuery();
-            Connection.Close();
-            return result;
+            try
+            {
+                Connection.Open();
+                int result = Command.ExecuteNonQuery();
+                Connection.Close();
+                return result;
+            }
+            finally
+            {
+                Connection.Close();
+            }
         }
         public int Edit(CatItem catItem)
         {
@@ -25,10 +32,17 @@ namespace MasterDetails.Gateway
             Command.Parameters.AddWithValue("@iD", catItem.ID);
             Command.Parameters.AddWithValue("@cat", catItem.Cat);
             Command.Parameters.AddWithValue("@item", catItem.Item);
-            Connection.Open();
-            int result = Command.ExecuteNonQuery();
-            Connection.Close();
-            return result;
+            try
+            {
+                Connection.Open();
+                int result = Command.ExecuteNonQuery();
+                Connection.Close();
+                return result;
+            }
+            finally
+            {
+                Connection.Close();
+            }
         }
 
         public int Delete(int iD)
@@ -36,10 +50,17 @@ namespace MasterDetails.Gateway
             Query = "DELETE CatItem WHERE ID=@iD";
             Command = new SqlCommand(Query, Connection);
             Command.Parameters.AddWithValue("@iD", iD);
-            Connection.Open();
-            int result = Command.ExecuteNonQuery();
-            Connection.Close();
-            return result;
+            try
+            {
+                Connection.Open();
+                int result = Command.ExecuteNonQuery();
+                Connection.Close();
+                return result;
+            }
+            finally
+            {
+                Connection.Close();
+            }
         }
 
         public List<CatItem> GetAllCatItem()

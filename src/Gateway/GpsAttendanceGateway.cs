@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
+using System.Globalization;
 using MasterDetails.Models;
 
 namespace MasterDetails.Gateway
@@ -23,8 +24,8 @@ namespace MasterDetails.Gateway
                 Command.Parameters.AddWithValue("@iME", gpsAttendance.IME);
                 Command.Parameters.AddWithValue("@mobileNo", gpsAttendance.MobileNo);
                 Command.Parameters.AddWithValue("@deviceInfo", gpsAttendance.DeviceInfo);
-                Command.Parameters.AddWithValue("@postDate", gpsAttendance.PostDate.ToString("dd-MMM-yyyy"));
-                Command.Parameters.AddWithValue("@postTime", gpsAttendance.PostTime.ToString("HH:mm:ss"));
+                Command.Parameters.AddWithValue("@postDate", gpsAttendance.PostDate.ToString("dd-MMM-yyyy", CultureInfo.InvariantCulture));
+                Command.Parameters.AddWithValue("@postTime", gpsAttendance.PostTime.ToString("HH:mm:ss", CultureInfo.InvariantCulture));
                 ConnectionOpen();
                 var rowaffected = Command.ExecuteNonQuery();
                 ConnectionClose();

@@ -9,17 +9,24 @@ namespace MasterDetails.Gateway
     {
         public int SaveUser(LogInUser logInUser)
         {
-            Query = "INSERT INTO LogInUser VALUES(@LogInId,@LogInPassword,@UserName,@UserType)";
+            Query = "INSERT INTO LogInUser(LogInId,LogInPassword,UserName,UserType) VALUES(@LogInId,@LogInPassword,@UserName,@UserType)";
             Command = new SqlCommand(Query, Connection);
             Command.Parameters.AddWithValue("@LogInId", logInUser.LogInId);
             Command.Parameters.AddWithValue("@LogInPassword", logInUser.LogInPassword);
             Command.Parameters.AddWithValue("@UserName", logInUser.UserName);
             Command.Parameters.AddWithValue("@UserType", logInUser.UserType);
 
-            Connection.Open();
-            int RowAffected = Command.ExecuteNonQuery();
-            Connection.Close();
-            return RowAffected;
+            try
+            {
+                Connection.Open();
+                int RowAffected = Command.ExecuteNonQuery();
+                Connection.Close();
+                return RowAffected;
+            }
+            finally
+            {
+                Connection.Close();
+            }
         }
 
         public bool LogInIdCheck(string logInId)
@@ -111,10 +118,17 @@ namespace MasterDetails.Gateway
             Command.Parameters.AddWithValue("@userName", logInUser.UserName);
             Command.Parameters.AddWithValue("@userType", logInUser.UserType);
             Command.Parameters.AddWithValue("@email", logInUser.Email);
-            Connection.Open();
-            var rowAffected = Command.ExecuteNonQuery();
-            Connection.Close();
-            return rowAffected;
+            try
+            {
+                Connection.Open();
+                var rowAffected = Command.ExecuteNonQuery();
+                Connection.Close();
+                return rowAffected;
+            }
+            finally
+            {
+                Connection.Close();
+            }
         }
 
         public int Edit(LogInUser logInUser)

@@ -79,7 +79,7 @@ namespace MasterDetails.Gateway
                     job.SftNameEmp = Reader["SftNameEmp"].ToString();
                     job.JoinDt = (DateTime)Reader["JoinDt"];
                     job.RlsYN = Reader["RlsYN"].ToString();
-                    job.RlsDt = (DateTime)Reader["RlsDt"];
+                    job.RlsDt = Reader["RlsDt"] as DateTime? ?? default(DateTime);
                     job.Salary = (decimal)Reader["Salary"];
                     job.OTYN = Reader["OTYN"].ToString();
                     job.PaySrc = Reader["PaySrc"].ToString();

@@ -39,17 +39,17 @@ namespace MasterDetails.Gateway
                     employee.MobNo = Reader["MobNo"].ToString();
                     employee.EmgCont = Reader["EmgCont"].ToString();
                     employee.Mail = Reader["Mail"].ToString();
-                    employee.BNa = (string)Reader["BNa"];
-                    employee.FNa = (string)Reader["FNa"];
-                    employee.MNa = (string)Reader["MNa"];
-                    employee.SNa = (string)Reader["SNa"];
-                    employee.FNaB = (string)Reader["FNaB"];
-                    employee.MNaB = (string)Reader["MNaB"];
-                    employee.SNaB = (string)Reader["SNaB"];
-                    employee.ParAdd = (string)Reader["ParAdd"];
-                    employee.PreAdd = (string)Reader["PreAdd"];
-                    employee.ParAddB = (string)Reader["ParAddB"];
-                    employee.PreAddB = (string)Reader["PreAddB"];
+                    employee.BNa = Reader["BNa"].ToString();
+                    employee.FNa = Reader["FNa"].ToString();
+                    employee.MNa = Reader["MNa"].ToString();
+                    employee.SNa = Reader["SNa"].ToString();
+                    employee.FNaB = Reader["FNaB"].ToString();
+                    employee.MNaB = Reader["MNaB"].ToString();
+                    employee.SNaB = Reader["SNaB"].ToString();
+                    employee.ParAdd = Reader["ParAdd"].ToString();
+                    employee.PreAdd = Reader["PreAdd"].ToString();
+                    employee.ParAddB = Reader["ParAddB"].ToString();
+                    employee.PreAddB = Reader["PreAddB"].ToString();
                     employee.MSts = Reader["MSts"].ToString();
                     employee.NID = Reader["NID"].ToString();
                     employee.BCNo = Reader["BCNo"].ToString();
@@ -58,13 +58,13 @@ namespace MasterDetails.Gateway
                     employee.BodySign = Reader["BodySign"].ToString();
                     employee.JoinDt = (DateTime)Reader["JoinDt"];
                     employee.RlsYN = Reader["RlsYN"].ToString();
-                    employee.RlsDt = (DateTime)Reader["RlsDt"];
+                    employee.RlsDt = Reader["RlsDt"] as DateTime? ?? default(DateTime);
                     employee.Salary = (decimal)Reader["Salary"];
                     employee.Basic = (decimal)Reader["Basic"];
                     employee.OTYN = Reader["OTYN"].ToString();
                     employee.LunYN = Reader["LunYN"].ToString();
                     employee.ConfYN = Reader["ConfYN"].ToString();
-                    employee.ConfDt = (DateTime)Reader["ConfDt"];
+                    employee.ConfDt = Reader["ConfDt"] as DateTime? ?? default(DateTime);
                     employee.TransYN = Reader["TransYN"].ToString();
                     employee.PaySrc = Reader["PaySrc"].ToString();
                     employee.Act = Reader["Act"].ToString();
@@ -131,17 +131,17 @@ namespace MasterDetails.Gateway
                     emp.MobNo = Reader["MobNo"].ToString();
                     emp.EmgCont = Reader["EmgCont"].ToString();
                     emp.Mail = Reader["Mail"].ToString();
-                    emp.BNa = (string)Reader["BNa"];
-                    emp.FNa = (string)Reader["FNa"];
-                    emp.MNa = (string)Reader["MNa"];
-                    emp.SNa = (string)Reader["SNa"];
-                    emp.FNaB = (string)Reader["FNaB"];
-                    emp.MNaB = (string)Reader["MNaB"];
-                    emp.SNaB = (string)Reader["SNaB"];
-                    emp.ParAdd = (string)Reader["ParAdd"];
-                    emp.PreAdd = (string)Reader["PreAdd"];
-                    emp.ParAddB = (string)Reader["ParAddB"];
-                    emp.PreAddB = (string)Reader["PreAddB"];
+                    emp.BNa = Reader["BNa"].ToString();
+                    emp.FNa = Reader["FNa"].ToString();
+                    emp.MNa = Reader["MNa"].ToString();
+                    emp.SNa = Reader["SNa"].ToString();
+                    emp.FNaB = Reader["FNaB"].ToString();
+                    emp.MNaB = Reader["MNaB"].ToString();
+                    emp.SNaB = Reader["SNaB"].ToString();
+                    emp.ParAdd = Reader["ParAdd"].ToString();
+                    emp.PreAdd = Reader["PreAdd"].ToString();
+                    emp.ParAddB = Reader["ParAddB"].ToString();
+                    emp.PreAddB = Reader["PreAddB"].ToString();
                     emp.MSts = Reader["MSts"].ToString();
                     emp.NID = Reader["NID"].ToString();
                     emp.BCNo = Reader["BCNo"].ToString();
@@ -150,13 +150,13 @@ namespace MasterDetails.Gateway
                     emp.BodySign = Reader["BodySign"].ToString();
                     emp.JoinDt = (DateTime)Reader["JoinDt"];
                     emp.RlsYN = Reader["RlsYN"].ToString();
-                    emp.RlsDt = (DateTime)Reader["RlsDt"];
+                    emp.RlsDt = Reader["RlsDt"] as DateTime? ?? default(DateTime);
                     emp.Salary = (decimal)Reader["Salary"];
                     emp.Basic = (decimal)Reader["Basic"];
                     emp.OTYN = Reader["OTYN"].ToString();
                     emp.LunYN = Reader["LunYN"].ToString();
                     emp.ConfYN = Reader["ConfYN"].ToString();
-                    emp.ConfDt = (DateTime)Reader["ConfDt"];
+                    emp.ConfDt = Reader["ConfDt"] as DateTime? ?? default(DateTime);
                     emp.TransYN = Reader["TransYN"].ToString();
                     emp.PaySrc = Reader["PaySrc"].ToString();
                     emp.Act = Reader["Act"].ToString();
@@ -209,10 +209,17 @@ namespace MasterDetails.Gateway
                 Command.Parameters.AddWithValue(paramNames[k], ids[k].Trim().Trim('\''));
             }
 
-            Connection.Open();
-            int i = Command.ExecuteNonQuery();
-            Connection.Close();
-            return i;
+            try
+            {
+                Connection.Open();
+                int i = Command.ExecuteNonQuery();
+                Connection.Close();
+                return i;
+            }
+            finally
+            {
+                Connection.Close();
+            }
         }
     }
 }

@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
+using System.Globalization;
 using System.Linq;
 namespace MasterDetails.Gateway
 {
@@ -52,8 +53,8 @@ namespace MasterDetails.Gateway
                 Query = "EXEC ProcLvTtl @empID,@fromDate,@toDate,@description";
                 Command = new SqlCommand(Query, Connection);
                 Command.Parameters.AddWithValue("@empID", empID);
-                Command.Parameters.AddWithValue("@fromDate", fromDate.ToString("dd-MMM-yyyy"));
-                Command.Parameters.AddWithValue("@toDate", toDate.ToString("dd-MMM-yyyy"));
+                Command.Parameters.AddWithValue("@fromDate", fromDate.ToString("dd-MMM-yyyy", CultureInfo.InvariantCulture));
+                Command.Parameters.AddWithValue("@toDate", toDate.ToString("dd-MMM-yyyy", CultureInfo.InvariantCulture));
                 Command.Parameters.AddWithValue("@description", description);
 
                 ConnectionOpen();
@@ -189,7 +190,7 @@ namespace MasterDetails.Gateway
                     "WHERE EmpID=@empID AND (YEAR(ApFrmDt)=@lvYear OR YEAR(ApToDt)=@lvYear) ORDER BY ApFrmDt DESC";
                 Command = new SqlCommand(Query, Connection);
                 Command.Parameters.AddWithValue("@empID", empId);
-                Command.Parameters.AddWithValue("@lvYear", DateTime.Today.ToString("yyyy"));
+                Command.Parameters.AddWithValue("@lvYear", DateTime.Today.ToString("yyyy", CultureInfo.InvariantCulture));
                 ConnectionOpen();
                 Reader = Command.ExecuteReader();
                 List<tblLv> tblLvs = new List<tblLv>();
@@ -316,20 +317,20 @@ namespace MasterDetails.Gateway
                     VwLv.MobNo = Reader["MobNo"].ToString();
                     VwLv.EmgCont = Reader["EmgCont"].ToString();
                     VwLv.Mail = Reader["Mail"].ToString();
-                    VwLv.BNa = (string)Reader["BNa"];
-                    VwLv.PreAdd = (string)Reader["PreAdd"];
-                    VwLv.ParAdd = (string)Reader["ParAdd"];
-                    VwLv.ParAddB = (string)Reader["ParAddB"];
-                    VwLv.PreAddB = (string)Reader["PreAddB"];
+                    VwLv.BNa = Reader["BNa"].ToString();
+                    VwLv.PreAdd = Reader["PreAdd"].ToString();
+                    VwLv.ParAdd = Reader["ParAdd"].ToString();
+                    VwLv.ParAddB = Reader["ParAddB"].ToString();
+                    VwLv.PreAddB = Reader["PreAddB"].ToString();
                     VwLv.MSts = Reader["MSts"].ToString();
                     VwLv.JoinDt = (DateTime)Reader["JoinDt"];
                     VwLv.RlsYN = Reader["RlsYN"].ToString();
-                    VwLv.RlsDt = (DateTime)Reader["RlsDt"];
+                    VwLv.RlsDt = Reader["RlsDt"] as DateTime? ?? default(DateTime);
                     VwLv.Salary = (decimal)Reader["Salary"];
                     VwLv.Basic = (decimal)Reader["Basic"];
                     VwLv.OTYN = Reader["OTYN"].ToString();
                     VwLv.ConfYN = Reader["ConfYN"].ToString();
-                    VwLv.ConfDt = (DateTime)Reader["ConfDt"];
+                    VwLv.ConfDt = Reader["ConfDt"] as DateTime? ?? default(DateTime);
                     VwLv.TransYN = Reader["TransYN"].ToString();
                     VwLv.PaySrc = Reader["PaySrc"].ToString();
                     VwLv.Act = Reader["Act"].ToString();

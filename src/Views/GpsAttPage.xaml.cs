@@ -3,6 +3,7 @@ using MasterDetails.Models;
 using Plugin.DeviceInfo;
 using Plugin.Geolocator;
 using System;
+using System.Globalization;
 using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -46,19 +47,19 @@ namespace MasterDetails.Views
                 var locator = CrossGeolocator.Current;
                 var position = await locator.GetPositionAsync(TimeSpan.FromSeconds(10));
 
-                txtLatitude.Text = position.Latitude.ToString();
-                txtLongitude.Text = position.Longitude.ToString();
+                txtLatitude.Text = position.Latitude.ToString(CultureInfo.InvariantCulture);
+                txtLongitude.Text = position.Longitude.ToString(CultureInfo.InvariantCulture);
                 gpsDateTime = position.Timestamp.UtcDateTime;
                 gpsDateTime = gpsDateTime.AddHours(6);
                 txtDateTime.Text = gpsDateTime.ToString("d-MMM-yy h:mm tt");
 
                 var address = await locator.GetAddressesForPositionAsync(position, "YOUR_MAP_SERVICE_KEY");
                 Plugin.Geolocator.Abstractions.Address place = address.FirstOrDefault();
-                if (place.SubThoroughfare != null)
+                if (place?.SubThoroughfare != null)
                 {
                     txtAddress.Text = place.Thoroughfare + ", " + place.SubLocality + ", " + place.Locality + ", " + place.CountryCode + ". (" + place.SubThoroughfare + ")";
                 }
-                else
+                else if (place != null)
                 {
                     txtAddress.Text = place.Thoroughfare + ", " + place.SubLocality + ", " + place.Locality + ", " + place.CountryCode;
                 }

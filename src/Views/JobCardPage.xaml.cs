@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using MasterDetails.Manager;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -26,8 +27,8 @@ namespace MasterDetails.Views
             }
             else 
             {
-                string frmDt = DtpFrmDt.Date.ToString("dd-MMM-yyyy");
-                string toDt = DtpToDt.Date.ToString("dd-MMM-yyyy");
+                string frmDt = DtpFrmDt.Date.ToString("dd-MMM-yyyy", CultureInfo.InvariantCulture);
+                string toDt = DtpToDt.Date.ToString("dd-MMM-yyyy", CultureInfo.InvariantCulture);
 
                 var mainPage = new MainPage("Master") { Detail = new NavigationPage(new JobCardViewPage(frmDt, toDt)) };
                 App.Current.MainPage = mainPage;

@@ -41,6 +41,7 @@ namespace MasterDetails.Views
             catch (Exception ex)
             {
                 string Msg = ex.Message;
+                DisplayAlert("Warning", Msg, "OK");
             }
         }
 
@@ -59,7 +60,7 @@ namespace MasterDetails.Views
             else if (pickType.SelectedIndex == -1)
             {
                 DisplayAlert("Warning", "Select Leave Type", "OK");
-                txtReason.Focus();
+                pickType.Focus();
             }
             else
             {

@@ -57,6 +57,7 @@ namespace MasterDetails.Views
             catch(Exception ex)
             {
                 string x = ex.Message;
+                DisplayAlert("Warning", x, "OK");
             }
             #endregion
             UserDialogs.Instance.HideLoading();

@@ -1,7 +1,8 @@
 // Stand-in for Xam.Plugin.Geolocator (Plugin.Geolocator), which NuGet does not serve.
 // GetPositionAsync is the phone's GPS: the position that the setting PHONE_GPS (environment,
 // "latitude,longitude") holds, by default Gulshan, Dhaka, stamped with the time of the fix.
-// GetAddressesForPositionAsync is the map service: the nearest entry of places.csv, shipped here.
+// GetAddressesForPositionAsync is the map service: the nearest entry of places.csv, shipped here, within
+// about 20 km (0.2 degree); farther from all of them, as at sea, it finds no address.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -54,7 +55,9 @@ namespace Plugin.Geolocator
         public Task<IEnumerable<Address>> GetAddressesForPositionAsync(Position position, string mapKey = null)
         {
             IEnumerable<Address> nearest = Places()
-                .OrderBy(p => Math.Pow(p.Latitude - position.Latitude, 2) + Math.Pow((p.Longitude - position.Longitude) * Math.Cos(position.Latitude * Math.PI / 180), 2))
+                .Select(p => (place: p, distance: Math.Pow(p.Latitude - position.Latitude, 2) + Math.Pow((p.Longitude - position.Longitude) * Math.Cos(position.Latitude * Math.PI / 180), 2)))
+                .Where(p => p.distance < 0.2 * 0.2)
+                .OrderBy(p => p.distance).Select(p => p.place)
                 .Take(1);
             return Task.FromResult(nearest);
         }

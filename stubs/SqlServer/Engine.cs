@@ -179,6 +179,8 @@ namespace SqlServer
                     s[i + 1] = Upper(s[i + 1]).Contains("_CS") ? "BINARY" : "NOCASE";
                 else if ((word == "DATEADD" || word == "DATEDIFF") && call)
                     s[i + 2] = "'" + s[i + 2] + "'";
+                else if (word == "IN" && call && s.ElementAtOrDefault(i + 2) == ")")
+                    throw new ArgumentException("Incorrect syntax near ')'.");   // SQL Server takes no empty IN list
                 if ((word == "YEAR" || word == "MONTH" || word == "DAY" || word == "DATEDIFF") && call)
                 {
                     s.Insert(Close(s, i + 1) + 1, "AS INT )");      // an INT, as a column of INT is, in comparisons

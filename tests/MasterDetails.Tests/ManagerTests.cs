@@ -54,9 +54,14 @@ namespace MasterDetails.Tests
             Assert.Equal("Deleted", users.Delete(saved.UserId).Message);
             Assert.Null(users.GetLogInUserByLoginId("hr.admin").LogInId);
 
-            Assert.Equal("Saved", new tblEmpManager().EmpToUser("'1003'").Message);
+            var employees = new tblEmpManager();
+            Assert.ThrowsAny<Exception>(() => employees.EmpToUser(""));
+            Assert.Equal("Saved", employees.EmpToUser("'1003'").Message);
             LogInUser made = users.GetLogInUserByLoginId("1003");
             Assert.Equal(("Karim Hossain", "123", "User", "karim@example.com"), (made.UserName, made.LogInPassword, made.UserType, made.Email));
+
+            Assert.Equal("Saved", users.SaveUser(new LogInUser { LogInId = "clerk", UserName = "Clerk", UserType = "User" }).Message);
+            Assert.Equal("Log In Success", users.LogIn(new LogInUser { LogInId = "clerk", LogInPassword = "123" }).Message);
         }
 
         [Fact]
@@ -65,6 +70,7 @@ namespace MasterDetails.Tests
             var employees = new tblEmpManager();
             tblEmp nasima = employees.GettblEmpById("1002");
             Assert.Equal(("Nasima Akter", "Sewing", new DateTime(2021, 1, 15), 12500m), (nasima.EmpName, nasima.Sect, nasima.JoinDt, nasima.Salary));
+            Assert.Equal((default(DateTime), ""), (nasima.RlsDt, nasima.BNa));
             Assert.Equal(new[] { "1003", "1001", "1002" }, employees.GetAlltblEmp().Select(e => e.EmpID));
             Assert.Equal("1002", employees.GetAlltblEmp("WHERE Dept='Production'").Single().EmpID);
         }

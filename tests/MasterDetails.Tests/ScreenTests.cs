@@ -1,7 +1,9 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using MasterDetails.Classes;
 using MasterDetails.Manager;
 using MasterDetails.Models;
 using Xunit;
@@ -22,6 +24,7 @@ namespace MasterDetails.Tests
         {
             phone.Dispose();
             Environment.SetEnvironmentVariable("PHONE_SIMULATOR", null);
+            Environment.SetEnvironmentVariable("PHONE_GPS", null);
             base.Dispose();
         }
 
@@ -80,6 +83,10 @@ namespace MasterDetails.Tests
             Assert.Contains(" | CL | SL\nTotal | 10 | 14\nEnjoy | 1 | 2\nBalance | 9 | 12", screen);
             Assert.Contains("From | To | Day | Type | Reason\n02-Feb-" + DateTime.Today.ToString("yy"), screen);
             Assert.Contains("| 1 | CL | Family programme", screen);
+
+            DbSetting.ConnectionString = "Data Source=127.0.0.1,1;Connect Timeout=1;User ID=hr;Password=hr;";
+            Do("tap Leave Details");
+            Assert.Equal("Warning: Failed To Get tblLvTtl", LastAlert);
         }
 
         [Fact]
@@ -131,6 +138,11 @@ namespace MasterDetails.Tests
             Assert.Contains("Simulator :  No", screen);
             Assert.Contains("(Post Attendance)\n", screen.Replace("\r", ""));
 
+            Environment.SetEnvironmentVariable("PHONE_GPS", "21.5,89.8");
+            screen = Do("tap Get Position").Replace("\r", "");
+            Assert.Contains("Address :  \n", screen);
+            Assert.Contains("(Post Attendance)\n", screen);
+
             Environment.SetEnvironmentVariable("PHONE_SIMULATOR", "1");
             screen = Do("tap Get Position");
             Assert.Equal("Warning: Post Attendance isn't possibe In Simulator", LastAlert);
@@ -142,6 +154,7 @@ namespace MasterDetails.Tests
         [Fact]
         public void Posting_attendance_needs_details_then_saves_and_processes_the_day_for_the_job_card()
         {
+            CultureInfo.CurrentCulture = new CultureInfo("fr-FR");     // a phone set to French: its month names are not SQL Server's
             LogIn();
             Do("tap GPS Attendance", "tap Get Position", "tap Post Attendance");
             Assert.Equal("Warning: Provide Details", LastAlert);
@@ -150,7 +163,7 @@ namespace MasterDetails.Tests
             GpsAttendance post = new GpsAttendanceManager().GetAllGpsAttendance().Single();
             Assert.Equal(("1001", "Visiting buyer", "23.7808"), (post.EmpID, post.Details, post.Latitude));
 
-            string day = post.PostDate.ToString("dd-MMM-yyyy");
+            string day = post.PostDate.ToString("dd-MMM-yyyy", CultureInfo.InvariantCulture);
             string screen = Do("tap Job Card", "date DtpFrmDt " + day, "date DtpToDt " + day, "tap Job Card");
             Assert.Contains(post.PostDate.ToString("dd-MMM-yy") + " | " + post.PostTime.ToString("HH:mm") + " | " + post.PostTime.ToString("HH:mm") + " | ", screen);
             Assert.Contains(" | GPS", screen);
