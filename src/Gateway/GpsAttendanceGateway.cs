@@ -153,15 +153,15 @@ namespace MasterDetails.Gateway
                 while (Reader.Read())
                 {
                     item.PostId = (decimal)Reader["PostId"];
-                    item.EmpID = (string)Reader["EmpID"].ToString();
+                    item.EmpID = Reader["EmpID"].ToString();
                     item.PostDate = (DateTime)Reader["PostDate"];
                     item.PostTime = (DateTime)Reader["PostTime"];
-                    item.Latitude = (string)Reader["Latitude"].ToString();
-                    item.Longitude = (string)Reader["Longitude"].ToString();
-                    item.GpsLocation = (string)Reader["GpsLocation"].ToString();
-                    item.Details = (string)Reader["Details"].ToString();
-                    item.IME = (string)Reader["IME"].ToString();
-                    item.MobileNo = (string)Reader["MobileNo"].ToString();
+                    item.Latitude = Reader["Latitude"].ToString();
+                    item.Longitude = Reader["Longitude"].ToString();
+                    item.GpsLocation = Reader["GpsLocation"].ToString();
+                    item.Details = Reader["Details"].ToString();
+                    item.IME = Reader["IME"].ToString();
+                    item.MobileNo = Reader["MobileNo"].ToString();
                 }
                 Reader.Close();
                 ConnectionClose();
@@ -190,25 +190,25 @@ namespace MasterDetails.Gateway
                 Command = new SqlCommand(Query, Connection);
                 ConnectionOpen();
                 Reader = Command.ExecuteReader();
-                var List = new List<GpsAttendance>();
+                var list = new List<GpsAttendance>();
                 while (Reader.Read())
                 {
                     GpsAttendance item = new GpsAttendance();
                     item.PostId = (decimal)Reader["PostId"];
-                    item.EmpID = (string)Reader["EmpID"].ToString();
+                    item.EmpID = Reader["EmpID"].ToString();
                     item.PostDate = (DateTime)Reader["PostDate"];
                     item.PostTime = (DateTime)Reader["PostTime"];
-                    item.Latitude = (string)Reader["Latitude"].ToString();
-                    item.Longitude = (string)Reader["Longitude"].ToString();
-                    item.GpsLocation = (string)Reader["GpsLocation"].ToString();
-                    item.Details = (string)Reader["Details"].ToString();
-                    item.IME = (string)Reader["IME"].ToString();
-                    item.MobileNo = (string)Reader["MobileNo"].ToString();
-                    List.Add(item);
+                    item.Latitude = Reader["Latitude"].ToString();
+                    item.Longitude = Reader["Longitude"].ToString();
+                    item.GpsLocation = Reader["GpsLocation"].ToString();
+                    item.Details = Reader["Details"].ToString();
+                    item.IME = Reader["IME"].ToString();
+                    item.MobileNo = Reader["MobileNo"].ToString();
+                    list.Add(item);
                 }
                 Reader.Close();
                 ConnectionClose();
-                return List;
+                return list;
             }
             catch (Exception)
             {
