@@ -6,7 +6,7 @@ namespace MasterDetails.Manager
 {
     public class TblAttManager
     {
-        TblAttGateway tblAttGateway = new TblAttGateway();
+        TblAttGateway tblAttGateway;
         public TblAttManager()
         {
             tblAttGateway = new TblAttGateway();
