@@ -65,9 +65,8 @@ namespace MasterDetails.Views
                 }
 
                 // Device Info
-                string deviceInfo = "";
                 string simulator = "No";
-                deviceInfo = CrossDeviceInfo.Current.Manufacturer + " " + CrossDeviceInfo.Current.Model;
+                string deviceInfo = CrossDeviceInfo.Current.Manufacturer + " " + CrossDeviceInfo.Current.Model;
                 txtDeviceInfo.Text = deviceInfo;
                 txtDeviceID.Text = CrossDeviceInfo.Current.Id;
                 BtnPost.IsEnabled = true;
@@ -105,7 +104,7 @@ namespace MasterDetails.Views
             gpsAtt.Longitude = txtLongitude.Text;
             gpsAtt.GpsLocation = txtAddress.Text;
             gpsAtt.Details = txtDetails.Text;
-            gpsAtt.IME = txtDeviceID.Text; ;
+            gpsAtt.IME = txtDeviceID.Text;
             gpsAtt.MobileNo = "";
             gpsAtt.DeviceInfo = txtDeviceInfo.Text;
             gpsAtt.PostDate = gpsDateTime.Date;

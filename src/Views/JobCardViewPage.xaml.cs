@@ -21,23 +21,22 @@ namespace MasterDetails.Views
 
             attManager = new TblAttManager();
 
-            var v = attManager.GetJobCard(UserLogged.LogInId,fromDate,toDate);
-            grid.ItemsSource = v;
+            var jobs = attManager.GetJobCard(UserLogged.LogInId,fromDate,toDate);
+            grid.ItemsSource = jobs;
 
             grid.ColumnsAutoWidth = true;
             ThemeManager.ThemeName = "Light";
             grid.IsReadOnly = true;
 
-            if (v.Count > 0)
+            if (jobs.Count > 0)
             {
-                VwTempJobMin v1 = new VwTempJobMin();
-                v1 = v[0];
-                txtP.Text = v1.TtlP.ToString("0");
-                txtA.Text = v1.A.ToString("0");
-                txtLv.Text = v1.TtlLv.ToString("0");
-                txtL.Text = v1.L.ToString("0");
-                txtWHD.Text = v1.WHD.ToString("0");
-                txtHD.Text = v1.HD.ToString("0");
+                VwTempJobMin job = jobs[0];
+                txtP.Text = job.TtlP.ToString("0");
+                txtA.Text = job.A.ToString("0");
+                txtLv.Text = job.TtlLv.ToString("0");
+                txtL.Text = job.L.ToString("0");
+                txtWHD.Text = job.WHD.ToString("0");
+                txtHD.Text = job.HD.ToString("0");
             }
 
             txtStr.Text = "From : " + fromDate + " To : " + toDate;

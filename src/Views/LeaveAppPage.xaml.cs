@@ -23,16 +23,15 @@ namespace MasterDetails.Views
             {
                 lvManager = new tblLvManager();
                 lvManager.ProcLeaveBalance(UserLogged.LogInId, DateTime.Today, DateTime.Today, "");
-                ViewModels.LeaveBalance LvBal = new ViewModels.LeaveBalance();
-                LvBal = lvManager.GetLeaveBalanceById(UserLogged.LogInId);
+                ViewModels.LeaveBalance leaveBalance = lvManager.GetLeaveBalanceById(UserLogged.LogInId);
                 ThemeManager.ThemeName = "Light";
                 DataTable dt = new DataTable();
                 dt.Columns.Add(" ", typeof(string));
                 dt.Columns.Add("CL", typeof(int));
                 dt.Columns.Add("SL", typeof(int));
-                dt.Rows.Add(new object[] { "Total", LvBal.CL, LvBal.SL });
-                dt.Rows.Add(new object[] { "Enjoy", LvBal.CLE, LvBal.SLE });
-                dt.Rows.Add(new object[] { "Balance", LvBal.CLB, LvBal.SLB });
+                dt.Rows.Add(new object[] { "Total", leaveBalance.CL, leaveBalance.SL });
+                dt.Rows.Add(new object[] { "Enjoy", leaveBalance.CLE, leaveBalance.SLE });
+                dt.Rows.Add(new object[] { "Balance", leaveBalance.CLB, leaveBalance.SLB });
                 gridBal.ItemsSource = dt;
                 gridBal.RowHeight = 25;
                 gridBal.ColumnHeadersHeight = 25;
@@ -40,8 +39,7 @@ namespace MasterDetails.Views
             }
             catch (Exception ex)
             {
-                string Msg = ex.Message;
-                DisplayAlert("Warning", Msg, "OK");
+                DisplayAlert("Warning", ex.Message, "OK");
             }
         }
 
@@ -64,14 +62,14 @@ namespace MasterDetails.Views
             }
             else
             {
-                string LType = pickType.Items[pickType.SelectedIndex];
+                string leaveType = pickType.Items[pickType.SelectedIndex];
                 tblLv model = new tblLv();
                 model.EmpID = UserLogged.LogInId;
                 model.LvDt = DtpFrmDt.Date;
                 model.ApFrmDt = DtpFrmDt.Date;
                 model.ApToDt = DtpToDt.Date;
                 model.ApDay = Convert.ToInt32(lblDays.Text);
-                model.LType = LType;
+                model.LType = leaveType;
                 model.LRes = txtReason.Text;
                 model.IssBy = "";
                 model.IssFrmDt = DtpFrmDt.Date;

@@ -24,11 +24,9 @@ namespace MasterDetails.Views
             {
                 lvManager = new tblLvManager();
                 lvManager.ProcLeaveBalance(UserLogged.LogInId, DateTime.Today, DateTime.Today, "");
-                LeaveBalance leaveBalance = new LeaveBalance();
-                leaveBalance = lvManager.GetLeaveBalanceById(UserLogged.LogInId);
+                LeaveBalance leaveBalance = lvManager.GetLeaveBalanceById(UserLogged.LogInId);
 
-                List<tblLv> details = new List<tblLv>();
-                details = lvManager.GetAllLeaveByEmpId(UserLogged.LogInId);
+                List<tblLv> details = lvManager.GetAllLeaveByEmpId(UserLogged.LogInId);
 
                 grid.ItemsSource = details;
                 grid.AllowSort = true;
@@ -56,8 +54,7 @@ namespace MasterDetails.Views
             }
             catch(Exception ex)
             {
-                string x = ex.Message;
-                DisplayAlert("Warning", x, "OK");
+                DisplayAlert("Warning", ex.Message, "OK");
             }
             #endregion
             UserDialogs.Instance.HideLoading();

@@ -25,19 +25,19 @@ namespace MasterDetails.Views
             else if (txtPwd.Text == "") { DisplayAlert("Warning", "Provide Password", "OK"); txtPwd.Focus(); }
             else
             {
-                LogInUser li = new LogInUser();
-                li.LogInId = txtId.Text;
-                li.LogInPassword = txtPwd.Text;
-                Alert a = logInUserManager.LogIn(li);
-                DisplayAlert(a.Type, a.Message, "OK");
-                if (a.Type == "success")
+                LogInUser logInUser = new LogInUser();
+                logInUser.LogInId = txtId.Text;
+                logInUser.LogInPassword = txtPwd.Text;
+                Alert alert = logInUserManager.LogIn(logInUser);
+                DisplayAlert(alert.Type, alert.Message, "OK");
+                if (alert.Type == "success")
                 {
-                    LogInUser u = logInUserManager.GetLogInUserByLoginId(li.LogInId);
-                    UserLogged.UserId = u.UserId;
-                    UserLogged.LogInId = u.LogInId;
-                    UserLogged.UserName = u.UserName;
-                    UserLogged.UserType = u.UserType;
-                    UserLogged.Email = u.Email;
+                    LogInUser user = logInUserManager.GetLogInUserByLoginId(logInUser.LogInId);
+                    UserLogged.UserId = user.UserId;
+                    UserLogged.LogInId = user.LogInId;
+                    UserLogged.UserName = user.UserName;
+                    UserLogged.UserType = user.UserType;
+                    UserLogged.Email = user.Email;
                     UserLogged.LoggedYN = "Y";
                     Application.Current.MainPage = new MainPage("Master")
                     {

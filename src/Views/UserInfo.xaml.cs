@@ -11,14 +11,13 @@ namespace MasterDetails.Views
         public UserInfo()
         {
             InitializeComponent();
-            tblEmpManager tm = new tblEmpManager();
-            tblEmp te = new tblEmp();
-            te = tm.GettblEmpById(UserLogged.LogInId);
-            txtId.Text = "ID : " + te.EmpID;
-            txtName.Text = "Name : " + te.EmpName;
-            txtDesig.Text = "Designation : " + te.Desig;
-            txtSect.Text = "Section : " + te.Sect;
-            txtJoinDt.Text = "Join Date : " + te.JoinDt.ToString("dd-MMM-yyyy");
+            tblEmpManager empManager = new tblEmpManager();
+            tblEmp employee = empManager.GettblEmpById(UserLogged.LogInId);
+            txtId.Text = "ID : " + employee.EmpID;
+            txtName.Text = "Name : " + employee.EmpName;
+            txtDesig.Text = "Designation : " + employee.Desig;
+            txtSect.Text = "Section : " + employee.Sect;
+            txtJoinDt.Text = "Join Date : " + employee.JoinDt.ToString("dd-MMM-yyyy");
         }
     }
 }
