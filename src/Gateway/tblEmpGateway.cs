@@ -212,9 +212,9 @@ namespace MasterDetails.Gateway
             try
             {
                 Connection.Open();
-                int i = Command.ExecuteNonQuery();
+                int rows = Command.ExecuteNonQuery();
                 Connection.Close();
-                return i;
+                return rows;
             }
             finally
             {

@@ -79,7 +79,7 @@ namespace MasterDetails.Manager
         {   
             try
             {
-                int result = tblLvGateway.ProcLeaveBalance(empID, fromDate, toDate, description);
+                tblLvGateway.ProcLeaveBalance(empID, fromDate, toDate, description);
                 return new Alert("success", "Processed");
             }
             catch (Exception ex)
